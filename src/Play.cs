@@ -290,7 +290,7 @@ public class Play : MonoBehaviour
 
     /// <summary>
     /// Unlike the first two buttons, this one jumps straight to MainButtonTap with no answer-hide
-    /// animation. Its log line indexes the new scene with the old dialog index.
+    /// animation.
     /// </summary>
     public void Answer3Button()
     {
@@ -304,7 +304,7 @@ public class Play : MonoBehaviour
             endOfSceenStartAnother = true;
             currentDialog =  story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[2].dialog;
         }
-        UnityEngine.Debug.Log("dialog je " + story.scenes[currentScene].dialogs[tempCurrentDialog].buttons[2].dialog);
+        UnityEngine.Debug.Log("dialog je " + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[2].dialog);
         
         UnityEngine.Debug.Log("pritisnuta scena  _" + currentScene + "pritisnut dijalog  _" + currentDialog);
         MainButtonTap();
@@ -702,9 +702,7 @@ public class Play : MonoBehaviour
     private void showAnswers(int currScene)
     {
 
-        // Answer labels are set only for two or three buttons. With one button, the visible text
-        // is whatever the label already held. The three-button check indexes dialogs with the
-        // passed value, which equals currentDialog.
+        // The three-button check indexes dialogs with the passed value, which equals currentDialog.
         if (story.scenes[currentScene].dialogs[currentDialog].buttons.Length != 0)
         {
             canMainTap = false;
@@ -714,9 +712,11 @@ public class Play : MonoBehaviour
 
                
                 asnwer1Left.gameObject.SetActive(true);
+                answer1TextLeft.text = story.scenes[currentScene].dialogs[currentDialog].buttons[0].label;
                 asnwer2Left.gameObject.SetActive(false);
 
                 asnwer1Right.gameObject.SetActive(true);
+                answer1TextRight.text = story.scenes[currentScene].dialogs[currentDialog].buttons[0].label;
                 asnwer2Right.gameObject.SetActive(false);
 
                 numberOfAnswers = 1;
