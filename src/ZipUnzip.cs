@@ -122,6 +122,6 @@ public class ZipUnzip : MonoBehaviour
     public void OpenDir()
     {
         Directory.CreateDirectory(baseDirectryPath);
-        System.Diagnostics.Process.Start(baseDirectryPath);
+        System.Diagnostics.Process.Start(new ProcessStartInfo(baseDirectryPath) { UseShellExecute = true });
     }
 }
