@@ -69,7 +69,7 @@ public class HomeTests : GameTest
         Frames(45);
         Assert.Equal("Home", Player.SceneName);
         Player.RunUntilIdle();
-        Assert.Equal("Story", Player.SceneName);
+        Assert.Equal(2, Player.SceneIndex);
     }
 
     [Fact]

@@ -58,8 +58,12 @@ public class StoryTests : GameTest
     {
         Open(0, 2);
         var before = Story;
-        Type("Answer2Button");
+        Story.Answer2Button();
+        Frames(30);
+        Assert.True(Story.AnimBetweenScenes.activeSelf);
+        Player.RunUntilIdle();
         Assert.NotSame(before, Story);
+        Assert.Equal(3, Player.SceneIndex);
         Assert.Equal(1, PlayerPrefs.GetInt("scene0"));
         Assert.Equal("pozadine/street.png", Story.bgrImage.texture.name);
         Assert.Equal(" It is addressed to you.", Story.rightActorSpeaking.text);

@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public static string SceneName { get; private set; }
 
+        public static int SceneIndex { get; private set; }
+
         internal static float time;
         private static readonly List<Coroutine> routines = new List<Coroutine>();
         private static int pendingScene = -1;
@@ -68,7 +70,7 @@ namespace UnityEngine
         private static void SwitchScene()
         {
             var load = pendingLoad;
-            var (name, build) = BuildList[pendingScene];
+            var (name, build) = BuildList[SceneIndex = pendingScene];
             pendingScene = -1;
             routines.ForEach(r => r.done = true);
             Objects.Clear();
