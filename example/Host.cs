@@ -98,7 +98,8 @@ public static class Host
     public static void Command(string line, TextWriter output)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var behaviour = Player.Objects.SelectMany(o => o.GetComponents<MonoBehaviour>()).FirstOrDefault(b => Method(b, words[0]) != null);
+        var (behaviour, method) = Player.Objects.SelectMany(o => o.GetComponents<MonoBehaviour>())
+            .Select(b => (b, Method(b, words[0]))).FirstOrDefault(pair => pair.Item2 != null);
         if (behaviour == null)
         {
             output.WriteLine("Nothing in this scene answers to " + words[0] + ".");
@@ -106,7 +107,6 @@ public static class Host
         }
         try
         {
-            var method = Method(behaviour, words[0]);
             var arguments = method.GetParameters().Length == 0 ? null : new object[] { int.Parse(words.ElementAtOrDefault(1) ?? "") };
             var field = words[0] == "LoadStory" ? StoryButtons.ElementAtOrDefault((int)arguments[0]) : ButtonOf.GetValueOrDefault(words[0]);
             var button = field == null ? null : (Button)behaviour.GetType().GetField(field).GetValue(behaviour);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine, not the engine itself: the objects, components and services that
 // the game's scripts in src/ call, written from those calls so that the game runs as a console
-// program. The example program plays the host's part (see Player in SceneManagement.cs).
+// program. The example program plays the host's part (see Player.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,14 +46,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public T GetComponent<T>() where T : class
-        {
-            foreach (var component in components)
-            {
-                if (component is T found) return found;
-            }
-            return null;
-        }
+        public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
         /// <summary>Looks among the active objects of the loaded scene.</summary>
         public static GameObject Find(string name) => Player.Objects.Find(o => o.activeSelf && o.name == name);
