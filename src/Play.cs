@@ -112,8 +112,8 @@ public class Play : MonoBehaviour
     public GameObject AnimBetweenScenes;
     public GameObject AnimBeggin;
 
-    private bool MoveLeftActorInSceene;
-    private bool MoveRightActorInSceene;
+    private bool moveLeftActorInScene;
+    private bool moveRightActorInScene;
  
 
     public Animator letterAnim;
@@ -125,16 +125,16 @@ public class Play : MonoBehaviour
     private int numForStory;
 
     private int currentScene; 
-    private int previouScene;
+    private int previousScene;
 
     private string directionForCamera;
     private string previousDirectionCamera;
 
-    private bool isEndOfSceen;
+    private bool isEndOfScene;
 
     private bool isAnswered;
 
-    private bool endOfSceenStartAnother;
+    private bool endOfSceneStartAnother;
 
 
     private string whoIsTalking;
@@ -184,7 +184,7 @@ public class Play : MonoBehaviour
         AnimBeggin.SetActive(true);
         StartCoroutine("PrepareData");
         
-        // Taps stay blocked until the opening background sweep in MoveBackgroundOnBeggining
+        // Taps stay blocked until the opening background sweep in MoveBackgroundOnBeginning
         // finishes and calls MainButtonTap.
         canMainTap = false;
         mainButton.interactable = canMainTap;
@@ -192,7 +192,7 @@ public class Play : MonoBehaviour
 
     private void Start()
     {
-        previouScene = currentScene;
+        previousScene = currentScene;
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public class Play : MonoBehaviour
         if (numForStory > -1)
         {
  
-            var request = UnityEngine.Networking.UnityWebRequest.Get(System.IO.Path.Combine(Application.streamingAssetsPath, "story_" + numForStory.ToString() + "/story.json"));
+            var request = UnityWebRequest.Get(Path.Combine(Application.streamingAssetsPath, "story_" + numForStory.ToString() + "/story.json"));
             var operation = request.SendWebRequest();
             while (!operation.isDone)
             {
@@ -224,8 +224,6 @@ public class Play : MonoBehaviour
         // previousDirectionCamera is set to a value that matches no real direction. This forces
         // the first MoveBackground to take the animated branch rather than the instant one.
         directionForCamera = "left";
-        previousDirectionCamera = directionForCamera;
-
         previousDirectionCamera = "asda";
 
         StartCoroutine("StartAnimation");
@@ -239,24 +237,24 @@ public class Play : MonoBehaviour
     public void Answer1Button()
     {
         isAnswered = true; 
-        previouScene = currentScene;
+        previousScene = currentScene;
         // The index is kept because currentDialog is overwritten before the button data is read
         // again.
         int tempCurrentDialog = currentDialog;
-        UnityEngine.Debug.LogWarning((story.scenes[previouScene].dialogs[currentDialog].buttons[0].scene) + " d " + (story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[0].dialog));
-        currentScene = story.scenes[previouScene].dialogs[currentDialog].buttons[0].scene;
+        UnityEngine.Debug.LogWarning((story.scenes[previousScene].dialogs[currentDialog].buttons[0].scene) + " d " + (story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[0].dialog));
+        currentScene = story.scenes[previousScene].dialogs[currentDialog].buttons[0].scene;
         // Example: at dialog 4 with button dialog 2 and the same scene, the story moves to dialog
         // 6. MainButtonTap then skips its usual +1 because isAnswered is set.
-        currentDialog = currentDialog + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[0].dialog;
+        currentDialog = currentDialog + story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[0].dialog;
 
-        if (currentScene != previouScene)
+        if (currentScene != previousScene)
         {
             
-            endOfSceenStartAnother = true;
-            currentDialog = story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[0].dialog;
+            endOfSceneStartAnother = true;
+            currentDialog = story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[0].dialog;
             UnityEngine.Debug.LogWarning("RAZLICITE SCENE");
         }
-        UnityEngine.Debug.Log("dialog je " + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[0].dialog);
+        UnityEngine.Debug.Log("dialog je " + story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[0].dialog);
  
         UnityEngine.Debug.Log("pritisnuta scena  _" + currentScene + "pritisnut dijalog  _" + currentDialog);
         // Hides the answers (target height 0), then calls MainButtonTap itself once the animation
@@ -268,20 +266,20 @@ public class Play : MonoBehaviour
     public void Answer2Button()
     {
         isAnswered = true;
-        previouScene = currentScene;
+        previousScene = currentScene;
         int tempCurrentDialog = currentDialog;
-        UnityEngine.Debug.LogWarning((story.scenes[previouScene].dialogs[currentDialog].buttons[1].scene) + " d " + (story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[1].dialog));
-        currentScene = story.scenes[previouScene].dialogs[currentDialog].buttons[1].scene;
+        UnityEngine.Debug.LogWarning((story.scenes[previousScene].dialogs[currentDialog].buttons[1].scene) + " d " + (story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[1].dialog));
+        currentScene = story.scenes[previousScene].dialogs[currentDialog].buttons[1].scene;
         
-        currentDialog = currentDialog + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[1].dialog;
+        currentDialog = currentDialog + story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[1].dialog;
 
-        if (currentScene != previouScene)
+        if (currentScene != previousScene)
         {
-            endOfSceenStartAnother = true;
-            currentDialog =   story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[1].dialog;
+            endOfSceneStartAnother = true;
+            currentDialog =   story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[1].dialog;
             UnityEngine.Debug.LogWarning("RAZLICITE SCENE");
         }
-        UnityEngine.Debug.Log("dialog je " + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[1].dialog);
+        UnityEngine.Debug.Log("dialog je " + story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[1].dialog);
  
         UnityEngine.Debug.Log("pritisnuta scena  _" + currentScene + "pritisnut dijalog  _" + currentDialog);
         StartCoroutine(AnimateAnswersButton(0, true));
@@ -295,16 +293,16 @@ public class Play : MonoBehaviour
     public void Answer3Button()
     {
         isAnswered = true;
-        previouScene = currentScene;
+        previousScene = currentScene;
         int tempCurrentDialog = currentDialog;
-        currentScene = story.scenes[previouScene].dialogs[currentDialog].buttons[2].scene;
-        currentDialog = currentDialog + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[2].dialog;
-        if (currentScene != previouScene)
+        currentScene = story.scenes[previousScene].dialogs[currentDialog].buttons[2].scene;
+        currentDialog = currentDialog + story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[2].dialog;
+        if (currentScene != previousScene)
         {
-            endOfSceenStartAnother = true;
-            currentDialog =  story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[2].dialog;
+            endOfSceneStartAnother = true;
+            currentDialog =  story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[2].dialog;
         }
-        UnityEngine.Debug.Log("dialog je " + story.scenes[previouScene].dialogs[tempCurrentDialog].buttons[2].dialog);
+        UnityEngine.Debug.Log("dialog je " + story.scenes[previousScene].dialogs[tempCurrentDialog].buttons[2].dialog);
         
         UnityEngine.Debug.Log("pritisnuta scena  _" + currentScene + "pritisnut dijalog  _" + currentDialog);
         MainButtonTap();
@@ -320,8 +318,8 @@ public class Play : MonoBehaviour
         {
             // An isEnd dialog stops playback at this point. The actors and text are hidden, and
             // later taps never move past it.
-            isEndOfSceen = story.scenes[currentScene].dialogs[currentDialog].isEnd;
-            if (isEndOfSceen)
+            isEndOfScene = story.scenes[currentScene].dialogs[currentDialog].isEnd;
+            if (isEndOfScene)
             {
                 UnityEngine.Debug.LogWarning("ZADNJI DIALOG JE KRAJ CELE PRICE");
                 rightActorObject.SetActive(false);
@@ -333,9 +331,9 @@ public class Play : MonoBehaviour
 
         // On a scene change, progress is saved first and then the scene reloads through FadeIn. On
         // reload, Awake reads the saved dialog and adds one back.
-        if (endOfSceenStartAnother)
+        if (endOfSceneStartAnother)
         {
-            endOfSceenStartAnother = false;
+            endOfSceneStartAnother = false;
             UnityEngine.Debug.Log("TRENUTNA SCENA I DIALOG ******  " +currentDialog.ToString()+ "  " + currentScene.ToString());
             PlayerPrefs.SetInt("scene" + numForStory.ToString(), currentScene);
             PlayerPrefs.SetInt("dialog" + numForStory.ToString(), currentDialog - 1);
@@ -355,7 +353,7 @@ public class Play : MonoBehaviour
 
         // The +1 step applies only while staying in the same scene or on the first load. After an
         // answer the +1 is cancelled, because the answer handler already set the target dialog.
-        if (currentScene == previouScene || firstTimeLoadScene)
+        if (currentScene == previousScene || firstTimeLoadScene)
         {
             currentDialog = currentDialog + 1;
             firstTimeLoadScene = false;
@@ -368,7 +366,6 @@ public class Play : MonoBehaviour
         if (currentDialog > story.scenes[currentScene].dialogs.Length - 1)
         {
             UnityEngine.Debug.LogWarning("USLO ODJE");
-            currentDialog = story.scenes[currentScene].dialogs.Length-1;
             currentDialog = 0;
             currentScene = currentScene + 1;
 
@@ -402,7 +399,7 @@ public class Play : MonoBehaviour
         // The bounds check above has already returned, so this branch cannot be reached here.
         if (currentDialog > story.scenes[currentScene].dialogs.Length - 1)
         {
-            endOfSceenStartAnother = true; 
+            endOfSceneStartAnother = true; 
             UnityEngine.Debug.Log("Sada je kraj scene");
             currentDialog = 0;
             MainButtonTap();
@@ -426,9 +423,9 @@ public class Play : MonoBehaviour
     /// </summary>
     public IEnumerator LoadStreamingAsset(string path)
     {
-        string strseName = "pozadine/"+story.scenes[currentScene].background;
+        string backgroundPath = "pozadine/"+story.scenes[currentScene].background;
         
-        UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequestTexture.GetTexture(System.IO.Path.Combine(Application.streamingAssetsPath, strseName));
+        UnityWebRequest www = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, backgroundPath));
         yield return www.SendWebRequest();
         while (!www.isDone)
         {
@@ -443,7 +440,7 @@ public class Play : MonoBehaviour
             yield break;
         }
 
-        bgrImage.GetComponent<RawImage>().texture = DownloadHandlerTexture.GetContent(www);
+        bgrImage.texture = DownloadHandlerTexture.GetContent(www);
 
         www.Dispose();
 
@@ -459,12 +456,12 @@ public class Play : MonoBehaviour
     public void LoadHomeScene()
     {
         StopAllCoroutines();
-        StartCoroutine("LoadAsycnEndOfChapter");
+        StartCoroutine("LoadAsyncEndOfChapter");
     }
 
-    private void GoToNextDialog(int currSceen)
+    private void GoToNextDialog(int currDialog)
     {
-        StartCoroutine(AnimateTextFildAndButtons(numberOfAnswers, currSceen));
+        StartCoroutine(AnimateTextFieldAndButtons(numberOfAnswers, currDialog));
 
     }
 
@@ -545,7 +542,7 @@ public class Play : MonoBehaviour
       
         yield return new WaitForSeconds(0.5f);
         AnimBeggin.SetActive(false);
-        StartCoroutine("MoveBackgroundOnBeggining");
+        StartCoroutine("MoveBackgroundOnBeginning");
 
 
     }
@@ -554,7 +551,7 @@ public class Play : MonoBehaviour
     /// Shows the scene by panning to one side and back, then starts the first dialog. Both timers
     /// are reset so later animations start from zero.
     /// </summary>
-    private IEnumerator MoveBackgroundOnBeggining()
+    private IEnumerator MoveBackgroundOnBeginning()
     {
         canMainTap = false;
         mainButton.interactable = canMainTap;
@@ -591,7 +588,7 @@ public class Play : MonoBehaviour
     {
         if(currentDialog > story.scenes[currentScene].dialogs.Length-1)
         {
-            endOfSceenStartAnother = true;
+            endOfSceneStartAnother = true;
             currentDialog = 0;
             MainButtonTap();
 
@@ -600,11 +597,11 @@ public class Play : MonoBehaviour
         if (story.scenes[currentScene].dialogs[currentDialog].isEnd == true)
         {
             whoIsTalking = "end";
-            MoveLeftActorInSceene = false;
-            leftActor.SetBool("MoveLeftActorInSceene", MoveLeftActorInSceene);
+            moveLeftActorInScene = false;
+            leftActor.SetBool("MoveLeftActorInSceene", moveLeftActorInScene);
 
-            MoveRightActorInSceene = false;
-            rightActor.SetBool("MoveRightActorInSceene", MoveRightActorInSceene);
+            moveRightActorInScene = false;
+            rightActor.SetBool("MoveRightActorInSceene", moveRightActorInScene);
 
             showLetter = true;
             letterImage.sprite = Resources.Load<Sprite>("Letters/" + story.scenes[currentScene].dialogs[currentDialog].characterSprite);
@@ -622,12 +619,12 @@ public class Play : MonoBehaviour
             closePanel = true;
             textPanel.SetBool("closePanel", closePanel);
 
-            MoveLeftActorInSceene = false;
-            leftActor.SetBool("MoveLeftActorInSceene", MoveLeftActorInSceene);
+            moveLeftActorInScene = false;
+            leftActor.SetBool("MoveLeftActorInSceene", moveLeftActorInScene);
             whoIsTalking = "c";
 
-            MoveRightActorInSceene = false;
-            rightActor.SetBool("MoveRightActorInSceene", MoveRightActorInSceene);
+            moveRightActorInScene = false;
+            rightActor.SetBool("MoveRightActorInSceene", moveRightActorInScene);
         }
         else if (story.scenes[currentScene].dialogs[currentDialog].position == "left" && story.scenes[currentScene].dialogs[currentDialog].isActor == true)
         {
@@ -650,11 +647,11 @@ public class Play : MonoBehaviour
 
             whoIsTalking = "l";
             
-            MoveLeftActorInSceene = true;
-            leftActor.SetBool("MoveLeftActorInSceene", MoveLeftActorInSceene);
+            moveLeftActorInScene = true;
+            leftActor.SetBool("MoveLeftActorInSceene", moveLeftActorInScene);
 
-            MoveRightActorInSceene = false;
-            rightActor.SetBool("MoveRightActorInSceene", MoveRightActorInSceene);
+            moveRightActorInScene = false;
+            rightActor.SetBool("MoveRightActorInSceene", moveRightActorInScene);
 
             // Closes the centre narration panel if it was left open by a previous "c" dialog.
             if (!closePanel)
@@ -679,11 +676,11 @@ public class Play : MonoBehaviour
 
             }
             whoIsTalking = "r";
-            MoveLeftActorInSceene = false;
-            leftActor.SetBool("MoveLeftActorInSceene", MoveLeftActorInSceene);
+            moveLeftActorInScene = false;
+            leftActor.SetBool("MoveLeftActorInSceene", moveLeftActorInScene);
 
-            MoveRightActorInSceene = true;
-            rightActor.SetBool("MoveRightActorInSceene", MoveRightActorInSceene);
+            moveRightActorInScene = true;
+            rightActor.SetBool("MoveRightActorInSceene", moveRightActorInScene);
             
             SpeakingBoy.SetBool("Talk", true);
 
@@ -699,7 +696,7 @@ public class Play : MonoBehaviour
 
     }
 
-    private void showAnswers(int currScene)
+    private void showAnswers(int currDialog)
     {
 
         // The three-button check indexes dialogs with the passed value, which equals currentDialog.
@@ -747,7 +744,7 @@ public class Play : MonoBehaviour
                 numberOfAnswers = 2;
 
             }
-            else if (story.scenes[currentScene].dialogs[currScene].buttons.Length == 3)
+            else if (story.scenes[currentScene].dialogs[currDialog].buttons.Length == 3)
             {
                 canMainTap = false;
                 mainButton.interactable = canMainTap;
@@ -779,7 +776,7 @@ public class Play : MonoBehaviour
     /// answersNumber is recomputed here from the current dialog, so the argument passed in is
     /// ignored.
     /// </summary>
-    private IEnumerator AnimateTextFildAndButtons(int answersNumber, int currScene)
+    private IEnumerator AnimateTextFieldAndButtons(int answersNumber, int currDialog)
     {
 
 
@@ -813,12 +810,12 @@ public class Play : MonoBehaviour
         }
         yield return new WaitForEndOfFrame();
         currentTime = 0f;
-        yield return StartCoroutine(AnimateText(dialogText, story.scenes[currentScene].dialogs[currentDialog].body, currScene, answersNumber));
+        yield return StartCoroutine(AnimateText(dialogText, story.scenes[currentScene].dialogs[currentDialog].body, currDialog, answersNumber));
 
 
     }
 
-    private IEnumerator AnimateText(Text dialogToAnimate, string StringToAnimate, int currScene, int answerNumber)
+    private IEnumerator AnimateText(Text dialogToAnimate, string StringToAnimate, int currDialog, int answerNumber)
     {
         leftActorSpeaking.text = "";
         rightActorSpeaking.text = "";
@@ -826,7 +823,7 @@ public class Play : MonoBehaviour
         {
             // Words appear one at a time with letterPaused seconds between them. With the default
             // of 10, a six-word line takes 60 seconds unless the player taps.
-            string[] arrayOfWords = StringToAnimate.Split(" "[0]);
+            string[] arrayOfWords = StringToAnimate.Split(' ');
 
             for (int i = 0; i < arrayOfWords.Length; i++)
             {
@@ -858,7 +855,7 @@ public class Play : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
         }
 
-        showAnswers(currScene);
+        showAnswers(currDialog);
         StartCoroutine(AnimateAnswersButton(answerNumber, false));
     }
 
@@ -969,7 +966,7 @@ public class Play : MonoBehaviour
         }
     }
 
-    private IEnumerator LoadAsycnEndOfChapter()
+    private IEnumerator LoadAsyncEndOfChapter()
     {
 
         AsyncOperation asyncLoad = SceneManager.LoadSceneAsync(1);
