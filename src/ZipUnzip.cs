@@ -13,32 +13,27 @@ using System.Diagnostics;
 public class ZipUnzip : MonoBehaviour
 {
     private string zipName = "story_0.zip";
-    private string baseDirectryPath = "ZipDir";
+    private string baseDirectoryPath = "ZipDir";
 
     public GameObject gameObj;
 
     /// <summary>
-    /// Every read creates the base directory as a side effect. Assigned values are discarded.
+    /// Every read creates the base directory as a side effect.
     /// </summary>
     private string zipPath
     {
         get
         {
-            Directory.CreateDirectory(baseDirectryPath);
-            return Path.Combine(baseDirectryPath, zipName);
-        }
-        set
-        {
-
+            Directory.CreateDirectory(baseDirectoryPath);
+            return Path.Combine(baseDirectoryPath, zipName);
         }
     }
 
     public void Unzip()
     {
-        baseDirectryPath = "";
         // This must run before zipPath is read, or the archive is looked up under the relative
         // "ZipDir" folder.
-        baseDirectryPath = Path.Combine(Application.persistentDataPath, "");
+        baseDirectoryPath = Application.persistentDataPath;
 
         if (!File.Exists(zipPath))
         {
@@ -47,7 +42,7 @@ public class ZipUnzip : MonoBehaviour
             return;
         }
 
-        ExtractZipFile(zipPath, null, baseDirectryPath);
+        ExtractZipFile(zipPath, null, baseDirectoryPath);
 
         // gameObj is shown only after extraction. A missing archive returns before this line.
         gameObj.SetActive(true);
@@ -121,7 +116,7 @@ public class ZipUnzip : MonoBehaviour
 
     public void OpenDir()
     {
-        Directory.CreateDirectory(baseDirectryPath);
-        System.Diagnostics.Process.Start(new ProcessStartInfo(baseDirectryPath) { UseShellExecute = true });
+        Directory.CreateDirectory(baseDirectoryPath);
+        Process.Start(new ProcessStartInfo(baseDirectoryPath) { UseShellExecute = true });
     }
 }
