@@ -60,18 +60,18 @@ public class StoryChoicer : MonoBehaviour
         // padlock sprite changes here; LoadStory applies the same rule when a story is picked.
         if (PlayerPrefs.HasKey("completeChapter0") && PlayerPrefs.GetString("completeChapter0") == "true")
         {
-            story2Lock.GetComponent<Image>().sprite = Resources.Load<Sprite>("Unlocked");
+            story2Lock.sprite = Resources.Load<Sprite>("Unlocked");
         }
 
 
         if (PlayerPrefs.HasKey("completeChapter1") && PlayerPrefs.GetString("completeChapter1") == "true")
         {
-            story3Lock.GetComponent<Image>().sprite = Resources.Load<Sprite>("Unlocked");
+            story3Lock.sprite = Resources.Load<Sprite>("Unlocked");
         }
 
         if (PlayerPrefs.HasKey("completeChapter2") && PlayerPrefs.GetString("completeChapter2") == "true")
         {
-            story4Lock.GetComponent<Image>().sprite = Resources.Load<Sprite>("Unlocked");
+            story4Lock.sprite = Resources.Load<Sprite>("Unlocked");
         }
     }
 
@@ -83,7 +83,7 @@ public class StoryChoicer : MonoBehaviour
         // "Music" AudioSource, not isSoundOn.
         if (PlayerPrefs.HasKey("sound"))
         {
-            value = PlayerPrefs.GetString("sound").ToString();
+            value = PlayerPrefs.GetString("sound");
         }
         else
         {
@@ -104,11 +104,11 @@ public class StoryChoicer : MonoBehaviour
 
         if (item.mute)
         {
-            soundImage.GetComponent<Image>().sprite = Resources.Load<Sprite>("SoundOff");
+            soundImage.sprite = Resources.Load<Sprite>("SoundOff");
         }
         else
         {
-            soundImage.GetComponent<Image>().sprite = Resources.Load<Sprite>("SoundOn");
+            soundImage.sprite = Resources.Load<Sprite>("SoundOn");
         }
     }
 
@@ -187,11 +187,11 @@ public class StoryChoicer : MonoBehaviour
 
         if (item.mute)
         {
-            soundImage.GetComponent<Image>().sprite = Resources.Load<Sprite>("SoundOff");
+            soundImage.sprite = Resources.Load<Sprite>("SoundOff");
         }
         else
         {
-            soundImage.GetComponent<Image>().sprite = Resources.Load<Sprite>("SoundOn");
+            soundImage.sprite = Resources.Load<Sprite>("SoundOn");
         }
     }
 
@@ -213,17 +213,17 @@ public class StoryChoicer : MonoBehaviour
     private IEnumerator LoadStreamingAssets()
     {
 
-        string backgroundPath = "story_0/cover.png";
-        string backgroundPath1 = "story_1/cover.png";
-        string backgroundPath2 = "story_2/cover.png";
-        string backgroundPath3 = "story_3/cover.png";
+        string coverPath = "story_0/cover.png";
+        string coverPath1 = "story_1/cover.png";
+        string coverPath2 = "story_2/cover.png";
+        string coverPath3 = "story_3/cover.png";
 
         // There is one cover per folder, story_0 to story_3, and they fill cover1 to cover4 in
         // that order.
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, backgroundPath));
-        UnityWebRequest www1 = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, backgroundPath1));
-        UnityWebRequest www2 = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, backgroundPath2));
-        UnityWebRequest www3 = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, backgroundPath3));
+        UnityWebRequest www = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, coverPath));
+        UnityWebRequest www1 = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, coverPath1));
+        UnityWebRequest www2 = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, coverPath2));
+        UnityWebRequest www3 = UnityWebRequestTexture.GetTexture(Path.Combine(Application.streamingAssetsPath, coverPath3));
 
         // Each yield waits for its request to finish, so all four requests are complete after
         // these lines.
