@@ -21,12 +21,14 @@ public static class Host
     {
         ["answer1TextLeft"] = "asnwer1Left", ["answer2TextLeft"] = "asnwer2Left",
         ["answer1TextRight"] = "asnwer1Right", ["answer2TextRight"] = "asnwer2Right",
+        ["answer3TextLeft"] = "asnwer3Left", ["answer3TextRight"] = "asnwer3Right",
     };
 
     // The button whose OnClick calls a method: it does not fire while hidden or not interactable.
     private static readonly Dictionary<string, string> ButtonOf = new Dictionary<string, string>
     {
         ["MainButtonTap"] = "mainButton", ["Answer1Button"] = "asnwer1Left", ["Answer2Button"] = "asnwer2Left",
+        ["Answer3Button"] = "asnwer3Left",
     };
     private static readonly string[] StoryButtons = { "StoryButtonOne", "StoryButtonTwo", "StoryButtonThree", "StoryButtonFour" };
 

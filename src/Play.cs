@@ -66,9 +66,11 @@ public class Play : MonoBehaviour
     public Text dialogText;
     public Button asnwer1Left;
     public Button asnwer2Left;
+    public Button asnwer3Left;
 
     public Button asnwer1Right;
     public Button asnwer2Right;
+    public Button asnwer3Right;
 
     public Button mainButton;
 
@@ -76,6 +78,8 @@ public class Play : MonoBehaviour
     public Text answer2TextLeft;
     public Text answer1TextRight;
     public Text answer2TextRight;
+    public Text answer3TextLeft;
+    public Text answer3TextRight;
 
     public RectTransform dialogTextRect;
 
@@ -314,10 +318,11 @@ public class Play : MonoBehaviour
         // Stops any word-by-word typing or slide still running, so a tap skips ahead and no two
         // dialogs animate at once.
         StopAllCoroutines();
-        if (currentDialog > -1 && currentDialog <= story.scenes[currentScene].dialogs.Length - 1)
+        if (!isAnswered && currentDialog > -1 && currentDialog <= story.scenes[currentScene].dialogs.Length - 1)
         {
-            // An isEnd dialog stops playback at this point. The actors and text are hidden, and
-            // later taps never move past it.
+            // An isEnd dialog that is already shown stops playback here. The actors and text are
+            // hidden, and later taps never move past it. After an answer, currentDialog is the
+            // target not yet shown, so it goes on to be shown.
             isEndOfScene = story.scenes[currentScene].dialogs[currentDialog].isEnd;
             if (isEndOfScene)
             {
@@ -350,6 +355,8 @@ public class Play : MonoBehaviour
 
         asnwer1Right.gameObject.SetActive(false);
         asnwer2Right.gameObject.SetActive(false);
+        asnwer3Left.gameObject.SetActive(false);
+        asnwer3Right.gameObject.SetActive(false);
 
         // The +1 step applies only while staying in the same scene or on the first load. After an
         // answer the +1 is cancelled, because the answer handler already set the target dialog.
@@ -764,6 +771,12 @@ public class Play : MonoBehaviour
 
                 asnwer2Right.gameObject.SetActive(true);
                 answer2TextRight.text = story.scenes[currentScene].dialogs[currentDialog].buttons[1].label;
+
+                asnwer3Left.gameObject.SetActive(true);
+                answer3TextLeft.text = story.scenes[currentScene].dialogs[currentDialog].buttons[2].label;
+
+                asnwer3Right.gameObject.SetActive(true);
+                answer3TextRight.text = story.scenes[currentScene].dialogs[currentDialog].buttons[2].label;
 
                 numberOfAnswers = 3;
             }

@@ -69,6 +69,7 @@ public class StoryTests : GameTest
         Assert.Equal(" It is addressed to you.", Story.rightActorSpeaking.text);
 
         Open(1, 0);
+        Assert.Equal("Go home", Story.answer3TextLeft.text);
         Type("Answer3Button");
         Assert.Equal(2, PlayerPrefs.GetInt("scene0"));
         Assert.Equal("Back home, the day ends.", Story.dialogText.text);
@@ -94,8 +95,7 @@ public class StoryTests : GameTest
     [Fact]
     public void AnEndingShowsTheLetterAndStaysThere()
     {
-        Open(1, 0);
-        Type("Answer1Button");
+        Open(1, 1);
         Type("MainButtonTap");
         Assert.Equal("letter", Story.letterImage.sprite.name);
         Assert.True(Story.letterAnim.Bools["showLetter"]);
@@ -104,6 +104,12 @@ public class StoryTests : GameTest
         Type("MainButtonTap");
         Assert.Equal(1, PlayerPrefs.GetInt("dialog0"));
         Assert.Equal("letter", Story.letterImage.sprite.name);
+
+        // An answer that leads straight to the ending shows it too.
+        Open(1, 0);
+        Type("Answer1Button");
+        Assert.Equal("letter", Story.letterImage.sprite.name);
+        Assert.Equal(1, PlayerPrefs.GetInt("dialog0"));
     }
 
     [Fact]
