@@ -216,6 +216,7 @@ public class Play : MonoBehaviour
             }
  
             story = JsonUtility.FromJson<Story>(operation.webRequest.downloadHandler.text);
+            request.Dispose();
 
             // Runs as a separate coroutine, so the background texture can arrive after dialog has
             // already started. LoadStreamingAsset builds its own path and ignores the argument
@@ -444,6 +445,7 @@ public class Play : MonoBehaviour
         {
             // THERE WAS AN ERROR
             UnityEngine.Debug.Log(www.error);
+            www.Dispose();
             yield break;
         }
 

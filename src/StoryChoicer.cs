@@ -146,7 +146,7 @@ public class StoryChoicer : MonoBehaviour
                 }
                 else
                 {
-                    errorText.text = "Please finish episode " + (num-1).ToString() + " to proceed";
+                    errorText.text = "Please finish episode " + num.ToString() + " to proceed";
                     alertPanel.SetActive(true);
                 }
             }
@@ -255,6 +255,10 @@ public class StoryChoicer : MonoBehaviour
         else
         {
             Debug.Log(www.error);
+            www.Dispose();
+            www1.Dispose();
+            www2.Dispose();
+            www3.Dispose();
             yield break;
         }
 
